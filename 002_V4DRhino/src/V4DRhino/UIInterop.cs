@@ -1,12 +1,11 @@
 using CefSharp;
 using CefSharp.WinForms;
-using IO.Swagger.Model;
+using IO.Swagger.BIM.Model;
 using Newtonsoft.Json;
 using Rhino;
 using Rhino.DocObjects;
 using Rhino.FileIO;
 using Rhino.Render;
-using Rhino.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -98,7 +97,7 @@ namespace V4D4Rhino
 
         public void doQuery(dynamic query)
         {
-            var isUrl = query.text.Contains("http") && query.text.Contains(":\\");
+            var isUrl = query.text.Contains("http") && query.text.Contains("://");
             if (isUrl)
             {
                 var crawlInfo = this.V4DInterop.Crawl(query);
@@ -277,7 +276,7 @@ namespace V4D4Rhino
             doc.RenderMaterials.Add(rmat);
         }
 
-        private AsyncCompletedEventHandler Client_DownloadFileCompleted(string filename)
+        internal AsyncCompletedEventHandler Client_DownloadFileCompleted(string filename)
         {
             Action<object, AsyncCompletedEventArgs> downloadCompleted = (sender, e) =>
             {
@@ -305,7 +304,7 @@ namespace V4D4Rhino
             return new AsyncCompletedEventHandler(downloadCompleted);
         }
 
-        private DownloadProgressChangedEventHandler Client_DownloadProgressChanged(string assetId)
+        internal DownloadProgressChangedEventHandler Client_DownloadProgressChanged(string assetId)
         {
             int progress = 0;
             Action<object, DownloadProgressChangedEventArgs> progressChanged = (sender, e) =>

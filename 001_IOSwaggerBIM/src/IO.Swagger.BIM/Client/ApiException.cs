@@ -10,13 +10,11 @@ namespace IO.Swagger.BIM.Client
         /// <summary>
         /// Gets or sets the error code (HTTP status code)
         /// </summary>
-        /// <value>The error code (HTTP status code).</value>
         public int ErrorCode { get; set; }
 
         /// <summary>
         /// Gets or sets the error content (body json object)
         /// </summary>
-        /// <value>The error content (Http response body).</value>
         public dynamic ErrorContent { get; private set; }
 
         /// <summary>

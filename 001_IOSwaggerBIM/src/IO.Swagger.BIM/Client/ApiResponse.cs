@@ -11,19 +11,16 @@ namespace IO.Swagger.BIM.Client
         /// <summary>
         /// Gets or sets the status code (HTTP status code)
         /// </summary>
-        /// <value>The status code.</value>
         public int StatusCode { get; private set; }
 
         /// <summary>
         /// Gets or sets the HTTP headers
         /// </summary>
-        /// <value>HTTP headers</value>
         public IDictionary<string, string> Headers { get; private set; }
 
         /// <summary>
         /// Gets or sets the data (parsed HTTP body)
         /// </summary>
-        /// <value>The data.</value>
         public T Data { get; private set; }
 
         /// <summary>

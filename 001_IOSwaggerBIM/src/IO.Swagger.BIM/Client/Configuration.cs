@@ -31,6 +31,6 @@ namespace IO.Swagger.BIM.Client
         /// <summary>
         /// Gets or sets the base path for API access.
         /// </summary>
-        public virtual string BasePath { get; set; } = "http://localhost";
+        public virtual string BasePath { get; set; }
     }
 }

@@ -26,14 +26,12 @@ namespace IO.Swagger.BIM.Model
         /// <summary>
         /// Model id to transfer the style to
         /// </summary>
-        /// <value>Model id to transfer the style to</value>
         [DataMember(Name="modelId", EmitDefaultValue=false)]
         public string ModelId { get; set; }
 
         /// <summary>
         /// Name of the style
         /// </summary>
-        /// <value>Name of the style</value>
         [DataMember(Name="styleName", EmitDefaultValue=false)]
         public string StyleName { get; set; }
 

@@ -98,7 +98,7 @@ namespace V4D4Rhino
         public void doQuery(dynamic query)
         {
 
-            if (query.text.Contains("http") && query.text.Contains(":\\"))
+            if (query.text.Contains("http") && query.text.Contains("://"))
             {
 
                 var data = this.V4DInterop.Crawl(query);
@@ -176,7 +176,7 @@ namespace V4D4Rhino
        
         }
 
-        private AsyncCompletedEventHandler Client_DownloadFileCompleted(string filename)
+        internal AsyncCompletedEventHandler Client_DownloadFileCompleted(string filename)
         {
             return (sender, e) =>
             {
@@ -209,7 +209,7 @@ namespace V4D4Rhino
    
         }
 
-        private DownloadProgressChangedEventHandler Client_DownloadProgressChanged(string assetId)
+        internal DownloadProgressChangedEventHandler Client_DownloadProgressChanged(string assetId)
         {
             int progress = 0;
             return (sender, e) =>
@@ -235,14 +235,16 @@ namespace V4D4Rhino
         //BIM STUFF
 
 
-        public async Task startSegmentation(string id)
+        public async Task<string> startSegmentation(string id)
         {
             var results = await V4DBIMInterop.StartSegmentationAsync(id);
+            return results;
         }
 
-        public async Task getSegmentation(string id)
+        public async Task<string> getSegmentation(string id)
         {
             var results = await V4DBIMInterop.GetSegmentationAsync(id);
+            return results;
         }
 
         //RHINO INTERACTIONS
@@ -263,6 +265,19 @@ namespace V4D4Rhino
         public void updateTexture(dynamic textureData)
         {
             var result = this.V4DInterop.Assets.Find(a => a.AssetId == textureData.id);
+            string directory = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "V4Design", result.AssetId);
+            int textureId = textureData.textureId;
+            string folder = textureId == 0 ? directory : System.IO.Path.Combine(directory, textureId.ToString());
+            foreach (RhinoObject obj in Rhino.RhinoDoc.ActiveDoc.Objects.FindByLayer($"{result.Name}_{result.AssetId}"))
+            {
+                Material mat = Rhino.RhinoDoc.ActiveDoc.Materials[obj.Attributes.MaterialIndex];
+                Texture texture = mat.GetTextures().FirstOrDefault(t => t.TextureType == TextureType.Bitmap);
+                if (texture != null)
+                {
+                    mat.SetBitmapTexture(System.IO.Path.Combine(folder, System.IO.Path.GetFileName(texture.FileName)));
+                    mat.CommitChanges();
+                }
+            }
         }
 
         public string[] unzipAsset(string filename, string assetId)
