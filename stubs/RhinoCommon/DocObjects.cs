@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Linq;
 
 namespace Rhino.DocObjects
 {
@@ -52,7 +51,6 @@ namespace Rhino.DocObjects
 
     public enum TextureType
     {
-        None,
         Bitmap,
     }
 

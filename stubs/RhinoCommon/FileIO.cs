@@ -67,8 +67,6 @@ namespace Rhino.PlugIns
     public enum LoadReturnCode
     {
         Success,
-        ErrorShowDialog,
-        ErrorNoDialog,
     }
 
     public abstract class PlugIn
