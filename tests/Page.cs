@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using CefSharp.WinForms;
@@ -34,6 +35,10 @@ namespace Tests
             lock (this.Browser.GetMainFrame().Scripts) this.mark = this.Browser.GetMainFrame().Scripts.Count;
             return this.Browser.JavascriptObjectRepository.CallAsync("interop", method, jsonArguments);
         }
+
+        /// <summary>What a script sent to the page emits, as the page reads it.</summary>
+        public static string Emitted(string script) =>
+            Regex.Unescape(Regex.Match(script, @"^window\.EventBus\.\$emit\('[^']*', '(.*)'\)$").Groups[1].Value);
 
         /// <summary>The scripts sent to the page since the last call, once one holds the text (10 s at most).</summary>
         public string[] Sent(string text)

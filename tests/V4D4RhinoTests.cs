@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
+using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Rhino;
@@ -18,6 +18,8 @@ namespace Tests
             await page.Call("downloadAsset", $"[{{'id': 'm1', 'url': '{V4DRhinoTests.ApiUrl}files/m1.zip'}}]");
             page.Sent("download-complete");
             await page.Call("addModel", "['m1']");
+            File.Copy(Path.Combine(page.Folder, "m1.zip"), Path.Combine(page.Folder, "m2.zip"), true);
+            await page.Call("addModel", "['m2']");
         });
 
         private static string Texture()
@@ -54,8 +56,14 @@ namespace Tests
         {
             await page.Call("getLatest", "[{'page': 1, 'count': 10, 'assetType': 'video'}]");
             var script = page.Sent("add-asset").Single(s => s.Contains("Harbour"));
-            var literal = Regex.Match(script, @"^window\.EventBus\.\$emit\('add-asset', '(.*)'\)$").Groups[1].Value;
-            Assert.Equal("Drone video along the \"old\" harbour, shot to C:\\videos\\harbour", (string)JObject.Parse(Regex.Unescape(literal))["description"]);
+            Assert.Equal("Drone video along the \"old\" harbour, shot to C:\\videos\\harbour", (string)JObject.Parse(Page.Emitted(script))["description"]);
+        }
+
+        [Fact]
+        public async Task DownloadAssetThatFailsTellsThePage()
+        {
+            await Assert.ThrowsAsync<WebException>(() => page.Call("downloadAsset", $"[{{'id': 'm9', 'url': '{V4DRhinoTests.ApiUrl}files/m9.zip'}}]"));
+            Assert.Contains("window.EventBus.$emit('download-failed', 'm9')", page.Sent("download-failed"));
         }
     }
 }

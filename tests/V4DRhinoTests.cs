@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 using Rhino;
 using Xunit;
 
@@ -43,7 +45,7 @@ namespace Tests
             var args = "[{{'page': 1, 'count': 10, 'searchTerm': '{0}', 'filterBy': 'video', 'name': null, 'description': null, "
                 + "'location': '{1}', 'style': null, '_abstract': null, 'comment': null, 'building': null}}]";
             Assert.True((bool)await page.Call("search", string.Format(args, "harbour", "thessaloniki")));
-            Assert.Contains(page.Sent("add-asset"), s => s.Contains("\"id\":\"v1\""));
+            Assert.Equal("v1", (string)JObject.Parse(Page.Emitted(page.Sent("add-asset").Single()))["id"]);
             Assert.False((bool)await page.Call("search", string.Format(args, "harbour", "Barcelona")));
         }
 
@@ -105,6 +107,8 @@ namespace Tests
             await page.Call("downloadAsset", $"[{{'id': 'm1', 'url': '{ApiUrl}files/m1.zip'}}]");
             Assert.Contains("window.EventBus.$emit('download-complete', 'm1')", page.Sent("download-complete"));
             Assert.True(File.Exists(Path.Combine(page.Folder, "m1.zip")));
+            await Assert.ThrowsAsync<WebException>(() => page.Call("downloadAsset", $"[{{'id': 'm9', 'url': '{ApiUrl}files/m9.zip'}}]"));
+            Assert.Contains("window.EventBus.$emit('download-failed', 'm9')", page.Sent("download-failed"));
         }
 
         [Fact]

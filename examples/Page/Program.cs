@@ -11,10 +11,9 @@ using Rhino.PlugIns;
 namespace Page
 {
     /// <summary>
-    /// Plays the host and the page: loads the plug-in assembly it is given through the Rhino stand-in,
-    /// then calls the bound "interop" object for each input line "method [JSON arguments]", printing each
-    /// answer and each script sent to the page ("wait TEXT" waits for a script holding TEXT).
-    /// At the end of its input it prints the Rhino document.
+    /// Plays the host and the page: loads the plug-in it is given through the Rhino stand-in, calls the
+    /// bound "interop" object for each input line "method [JSON arguments]" ("wait TEXT" waits for a
+    /// script holding TEXT) and prints the answers, the scripts sent to the page and the Rhino document.
     /// </summary>
     public static class Program
     {

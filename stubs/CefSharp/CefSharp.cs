@@ -33,8 +33,7 @@ namespace CefSharp
 
         /// <summary>
         /// The page's call of a bound object's method: the JSON array's items become the arguments as
-        /// CefSharp hands them on (whole numbers as int, other numbers as double, objects as ExpandoObject,
-        /// arrays as lists); a returned Task is awaited, and its result answered.
+        /// CefSharp hands them on; a returned Task is awaited, and its result answered.
         /// </summary>
         public async Task<object> CallAsync(string name, string method, string jsonArguments)
         {

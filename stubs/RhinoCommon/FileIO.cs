@@ -27,7 +27,7 @@ namespace Rhino.FileIO
         /// <summary>
         /// Reads no geometry: adds one object to the current layer for each material group of the OBJ
         /// (usemtl), with a material of that name whose Bitmap texture is the .mtl's map_Kd file.
-        /// The new objects are selected, all others unselected.
+        /// The new objects are selected, beside those selected before.
         /// </summary>
         public static bool Read(string filename, RhinoDoc doc, FileObjReadOptions options)
         {
@@ -43,7 +43,6 @@ namespace Rhino.FileIO
                     if (line.StartsWith("map_Kd ") && material != null) textures[material] = Path.Combine(folder, line.Substring(7).Trim());
                 }
             }
-            foreach (var obj in doc.Objects) obj.Selected = false;
             foreach (var name in Values(lines, "usemtl").Distinct())
             {
                 var material = new Material { Name = name };

@@ -99,6 +99,7 @@ namespace Rhino
         public RhinoObject[] FindByLayer(string layerName) =>
             this.items.Where(o => this.doc.Layers.FindIndex(o.Attributes.LayerIndex)?.Name == layerName).ToArray();
         public IEnumerable<RhinoObject> GetSelectedObjects(bool includeLights, bool includeGrips) => this.items.Where(o => o.Selected).ToList();
+        public void UnselectAll() => this.items.ForEach(o => o.Selected = false);
     }
 
     public class MaterialTable : Table<Material>

@@ -38,9 +38,9 @@ namespace V4D4Rhino
         public async Task NotifyFrame(string eventType, string eventInfo)
         {
             var script = string.Format(
-                "window.EventBus.$emit('{0}', '{1}')",
+                "window.EventBus.$emit('{0}', {1})",
                 eventType,
-                eventInfo);
+                JsonConvert.ToString(eventInfo, '\''));
             try
             {
                 await this.Browser.GetMainFrame().EvaluateScriptAsync(script);
@@ -185,7 +185,7 @@ namespace V4D4Rhino
             return data;
         }
 
-        public async void downloadAsset(dynamic args)
+        public async Task downloadAsset(dynamic args)
         {
             await this.V4DInterop.DownloadAsset(
                 args.id,
@@ -285,7 +285,7 @@ namespace V4D4Rhino
                 {
                     var info = new FileInfo(filename);
                     var fileSize = info.Length;
-                    if (fileSize > 0)
+                    if (e.Error == null && fileSize > 0)
                     {
                         var name = Path.GetFileNameWithoutExtension(nm);
                         NotifyFrame("download-complete", name);
@@ -298,6 +298,7 @@ namespace V4D4Rhino
 
                 catch (Exception)
                 {
+                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(nm));
                 }
 
             };

@@ -164,7 +164,7 @@ namespace V4D4Rhino
             return results;
         }
 
-        public async void downloadAsset(dynamic args)
+        public async Task downloadAsset(dynamic args)
         {
 
             await Task.Run(async () =>
@@ -186,7 +186,7 @@ namespace V4D4Rhino
                 {
                     var info = new System.IO.FileInfo(filename);
                     var length = info.Length;
-                    if (length > 0)
+                    if (e.Error == null && length > 0)
                     {
                         string file = Path.GetFileNameWithoutExtension(path);
                         NotifyFrame("download-complete", file);
@@ -201,7 +201,7 @@ namespace V4D4Rhino
                 }
                 catch (Exception)
                 {
-
+                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(path));
 
                 }           
 
@@ -334,6 +334,7 @@ namespace V4D4Rhino
 
                 };
 
+                Rhino.RhinoDoc.ActiveDoc.Objects.UnselectAll();
                 FileObj.Read(filePath, Rhino.RhinoDoc.ActiveDoc, objOptions);
 
                 IEnumerable<RhinoObject> rhinoObjs = Rhino.RhinoDoc.ActiveDoc.Objects.GetSelectedObjects(false, false);
