@@ -73,8 +73,7 @@ namespace V4D4Rhino
 
         public async Task<string> auth(string username, string password, bool register = false)
         {
-            var result = await this.V4DInterop.AuthAsync(username, password, register);
-            return result;
+            return await this.V4DInterop.AuthAsync(username, password, register);
         }
 
         public async Task getLatest(dynamic args)
@@ -117,7 +116,7 @@ namespace V4D4Rhino
 
         public async Task<bool> search(dynamic args)
         {
-            var task = await this.V4DInterop.SearchAsync(
+            return await this.V4DInterop.SearchAsync(
                 args.page,
                 args.count,
                 args.searchTerm,
@@ -130,7 +129,6 @@ namespace V4D4Rhino
                 args.comment,
                 args.building
             );
-            return task;
         }
 
         public async Task style(dynamic args)
@@ -177,12 +175,11 @@ namespace V4D4Rhino
             {
                 t = "\"" + t + "\"";
             });
-            var data = V4DInterop.ImportAsset(
+            return V4DInterop.ImportAsset(
                 args.file,
                 args.name,
                 args.description,
                 tags);
-            return data;
         }
 
         public async Task downloadAsset(dynamic args)
@@ -214,12 +211,11 @@ namespace V4D4Rhino
         {
             var pathToApp = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "EvvaTra");
             var pathToAsset = Path.Combine(pathToApp, assetId);
-            var pathToBIMAsset = pathToAsset;
             var pathToRegularAssetZip = Path.ChangeExtension(pathToAsset, 
                 ".zip");
             var files = unzipAsset(pathToRegularAssetZip, assetId);
             importFiles(files, assetId);
-            var pathToBIMAssetZip = pathToBIMAsset + "_BIM.zip";
+            var pathToBIMAssetZip = pathToAsset + "_BIM.zip";
             if (File.Exists(pathToBIMAssetZip))
             {
                 var BIMfiles = unzipAsset(pathToBIMAssetZip, assetId);
@@ -241,13 +237,13 @@ namespace V4D4Rhino
                     {
                         Rhino.DocObjects.Material mat = RhinoDoc.ActiveDoc.Materials[obj.Attributes.MaterialIndex];
                         List<Rhino.DocObjects.Texture> textures = mat.GetTextures().ToList();
-                        Rhino.DocObjects.Texture text = textures.Find(t => t.TextureType == TextureType.Bitmap);
+                        Rhino.DocObjects.Texture texture = textures.Find(t => t.TextureType == TextureType.Bitmap);
                         var pathToApp = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "EvvaTra");
                         var pathToAsset = Path.Combine(pathToApp, asset.AssetId);
                         var pathToFolder = Path.Combine(pathToAsset, textureId.ToString());
                         if (textureId == 0)
                             pathToFolder = pathToAsset;
-                        var fileName = Path.GetFileName(text.FileName);
+                        var fileName = Path.GetFileName(texture.FileName);
                         mat.SetBitmapTexture(Path.Combine(pathToFolder, fileName));
                         mat.CommitChanges();
                     }
@@ -280,14 +276,13 @@ namespace V4D4Rhino
         {
             Action<object, AsyncCompletedEventArgs> downloadCompleted = (sender, e) =>
             {
-                var nm = filename;
                 try
                 {
                     var info = new FileInfo(filename);
                     var fileSize = info.Length;
                     if (e.Error == null && fileSize > 0)
                     {
-                        var name = Path.GetFileNameWithoutExtension(nm);
+                        var name = Path.GetFileNameWithoutExtension(filename);
                         NotifyFrame("download-complete", name);
                     }
                     else
@@ -298,7 +293,7 @@ namespace V4D4Rhino
 
                 catch (Exception)
                 {
-                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(nm));
+                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(filename));
                 }
 
             };
@@ -310,9 +305,8 @@ namespace V4D4Rhino
             int progress = 0;
             Action<object, DownloadProgressChangedEventArgs> progressChanged = (sender, e) =>
             {
-                var id = assetId;
                 var percentage = new Dictionary<string, object>();
-                percentage.Add("id", id);
+                percentage.Add("id", assetId);
                 percentage.Add("value", e.ProgressPercentage);
                 if ((e.ProgressPercentage - progress) >= 5)
                 {
@@ -343,8 +337,7 @@ namespace V4D4Rhino
             catch (Exception)
             {
             }
-            var files = Directory.GetFiles(pathtoUnzipFolder, "*.*", SearchOption.TopDirectoryOnly);
-            return files;
+            return Directory.GetFiles(pathtoUnzipFolder, "*.*", SearchOption.TopDirectoryOnly);
         }
 
 
