@@ -13,7 +13,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using V4D4Rhino;
 using System.Net;
 
 namespace V4D4Rhino
@@ -29,12 +28,12 @@ namespace V4D4Rhino
 
       
 
-        public UIInterop(ChromiumWebBrowser browser, V4DInterop v4dInterop, V4DBIMInterop v4d4BIMInterop)
+        public UIInterop(ChromiumWebBrowser browser, V4DInterop v4dInterop, V4DBIMInterop v4dBIMInterop)
         {
 
             this.Browser = browser;
             this.V4DInterop = v4dInterop;
-            this.V4DBIMInterop = v4d4BIMInterop;
+            this.V4DBIMInterop = v4dBIMInterop;
        
         }
 
@@ -79,8 +78,7 @@ namespace V4D4Rhino
 
         public async Task<string> auth(string username, string password, bool register = false)
         {
-            var results = await this.V4DInterop.AuthAsync(username, password, register);
-            return results;
+            return await this.V4DInterop.AuthAsync(username, password, register);
         }
 
 
@@ -91,8 +89,7 @@ namespace V4D4Rhino
 
         public async Task<string> reconstruct(dynamic args)
         {
-            var results = await this.V4DInterop.ReconstructAsync(args.id, args.shot, args.style);
-            return results;
+            return await this.V4DInterop.ReconstructAsync(args.id, args.shot, args.style);
         }
 
         public void doQuery(dynamic query)
@@ -159,9 +156,7 @@ namespace V4D4Rhino
             var tags = new List<String>();
             tags.Add(args.tags);
 
-            string results = V4DInterop.ImportAsset(args.file, args.name, args.description, tags);
-
-            return results;
+            return V4DInterop.ImportAsset(args.file, args.name, args.description, tags);
         }
 
         public async Task downloadAsset(dynamic args)
@@ -180,15 +175,13 @@ namespace V4D4Rhino
         {
             return (sender, e) =>
             {
-                string path = filename;
-
                 try
                 {
                     var info = new System.IO.FileInfo(filename);
                     var length = info.Length;
                     if (e.Error == null && length > 0)
                     {
-                        string file = Path.GetFileNameWithoutExtension(path);
+                        string file = Path.GetFileNameWithoutExtension(filename);
                         NotifyFrame("download-complete", file);
                     }
                     else
@@ -201,7 +194,7 @@ namespace V4D4Rhino
                 }
                 catch (Exception)
                 {
-                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(path));
+                    NotifyFrame("download-failed", Path.GetFileNameWithoutExtension(filename));
 
                 }           
 
@@ -215,9 +208,8 @@ namespace V4D4Rhino
             return (sender, e) =>
             {
                
-                var assetId2 = assetId;
                 Dictionary<string, object> results = new Dictionary<string, object>();
-                results.Add("id", assetId2);
+                results.Add("id", assetId);
                 results.Add("value", e.ProgressPercentage);
                 if ((e.ProgressPercentage - progress) >= 5)
                 {
@@ -237,14 +229,12 @@ namespace V4D4Rhino
 
         public async Task<string> startSegmentation(string id)
         {
-            var results = await V4DBIMInterop.StartSegmentationAsync(id);
-            return results;
+            return await V4DBIMInterop.StartSegmentationAsync(id);
         }
 
         public async Task<string> getSegmentation(string id)
         {
-            var results = await V4DBIMInterop.GetSegmentationAsync(id);
-            return results;
+            return await V4DBIMInterop.GetSegmentationAsync(id);
         }
 
         //RHINO INTERACTIONS
@@ -254,8 +244,7 @@ namespace V4D4Rhino
 
             string directory = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "V4Design");
             string downloadPath = System.IO.Path.Combine(directory, assetId);
-            string downloadFile = downloadPath;
-            var filename = System.IO.Path.ChangeExtension(downloadFile, ".zip");
+            var filename = System.IO.Path.ChangeExtension(downloadPath, ".zip");
             var files = unzipAsset(filename, assetId);
 
             importFiles(files, assetId);
@@ -264,11 +253,11 @@ namespace V4D4Rhino
 
         public void updateTexture(dynamic textureData)
         {
-            var result = this.V4DInterop.Assets.Find(a => a.AssetId == textureData.id);
-            string directory = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "V4Design", result.AssetId);
+            var asset = this.V4DInterop.Assets.Find(a => a.AssetId == textureData.id);
+            string directory = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "V4Design", asset.AssetId);
             int textureId = textureData.textureId;
             string folder = textureId == 0 ? directory : System.IO.Path.Combine(directory, textureId.ToString());
-            foreach (RhinoObject obj in Rhino.RhinoDoc.ActiveDoc.Objects.FindByLayer($"{result.Name}_{result.AssetId}"))
+            foreach (RhinoObject obj in Rhino.RhinoDoc.ActiveDoc.Objects.FindByLayer($"{asset.Name}_{asset.AssetId}"))
             {
                 Material mat = Rhino.RhinoDoc.ActiveDoc.Materials[obj.Attributes.MaterialIndex];
                 Texture texture = mat.GetTextures().FirstOrDefault(t => t.TextureType == TextureType.Bitmap);
@@ -290,20 +279,13 @@ namespace V4D4Rhino
             try
             {
                 ZipFile.ExtractToDirectory(filename, fileDir);
-
-                var folders = Directory.GetDirectories(fileDir);
-
-                var result = V4DInterop.Assets.Find(a => a.AssetId == assetId);
-
             }
             catch (Exception)
             {
 
             }
 
-            var files = Directory.GetFiles(fileDir, "*.*", System.IO.SearchOption.AllDirectories);
-
-            return files;
+            return Directory.GetFiles(fileDir, "*.*", System.IO.SearchOption.AllDirectories);
         }
 
         public void importFiles(string[] files, string assetId)
